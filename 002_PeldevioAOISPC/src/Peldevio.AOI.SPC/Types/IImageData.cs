@@ -1,0 +1,7 @@
+namespace Peldevio.AOI.SPC
+{
+    public interface IImageData
+    {
+        byte[] Content { get; }
+    }
+}
