@@ -11,12 +11,12 @@ namespace Peldevio
         public static readonly DependencyProperty ZoomStateProperty = DependencyProperty.RegisterAttached
             ("ZoomState", typeof(ZoomState), typeof(ZoomStateManager), new PropertyMetadata(ZoomState.ZoomIn, ZoomStatePropertyChanged));
 
-        public static ZoomState GetZoomState(Control d)
+        public static ZoomState GetZoomState(this Control d)
         {
             return (ZoomState)d.GetValue(ZoomStateProperty);
         }
 
-        public static void SetZoomState(Control d, ZoomState value)
+        public static void SetZoomState(this Control d, ZoomState value)
         {
             d.SetValue(ZoomStateProperty, value);
         }

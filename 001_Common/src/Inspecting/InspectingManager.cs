@@ -174,7 +174,7 @@ namespace Peldevio.AOI.Inspecting
 
         public DefectButtonItem GetDefectButtonItemByNum(int num)
         {
-            return _etcDefectGroup.Skip(num).FirstOrDefault();
+            return _etcDefectGroup.Skip(num - 1).FirstOrDefault();
         }
 
         private void OnComponentChanged()

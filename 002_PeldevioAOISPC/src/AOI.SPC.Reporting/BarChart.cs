@@ -66,11 +66,12 @@ namespace Peldevio.AOI.Reporting
                     );
 
                     plot.Series.Add(bar);
-                    plot.Update(true);
+                    ((IPlotModel)plot).Update(true);
 
                     var axis = (CategoryAxis)plot.DefaultYAxis;
                     axis.GapWidth = 0.25;
-                    axis.Labels = clone.Select(i => i.Key).ToList();
+                    axis.Labels.Clear();
+                    axis.Labels.AddRange(clone.Select(i => i.Key));
                     axis.IsPanEnabled = false;
                     axis.IsZoomEnabled = false;
 

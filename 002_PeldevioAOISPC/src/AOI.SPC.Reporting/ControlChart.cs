@@ -68,21 +68,21 @@ namespace Peldevio.AOI.Reporting
                     ObservableCollection<double> points = Points;
                     int max = Math.Max(MaxSamples, Samples);
 
-                    LineSeries lowerLine = new LineSeries(string.Format("UCL = {0:0.00}", ucl));
+                    LineSeries lowerLine = new LineSeries { Title = string.Format("UCL = {0:0.00}", ucl) };
                     lowerLine.Color = OxyColor.FromRgb(201, 63, 63);
                     lowerLine.LineStyle = LineStyle.Solid;
                     lowerLine.StrokeThickness = 2;
                     lowerLine.Points.Add(new DataPoint(0, ucl));
                     lowerLine.Points.Add(new DataPoint(max - 1, ucl));
 
-                    LineSeries upperLine = new LineSeries(string.Format("LCL = {0:0.00}", lcl));
+                    LineSeries upperLine = new LineSeries { Title = string.Format("LCL = {0:0.00}", lcl) };
                     upperLine.Color = OxyColor.FromRgb(43, 87, 154);
                     upperLine.LineStyle = LineStyle.Solid;
                     upperLine.StrokeThickness = 2;
                     upperLine.Points.Add(new DataPoint(0, lcl));
                     upperLine.Points.Add(new DataPoint(max - 1, lcl));
 
-                    LineSeries midLine = new LineSeries(string.Format("CL = {0:0.00}", cl));
+                    LineSeries midLine = new LineSeries { Title = string.Format("CL = {0:0.00}", cl) };
                     midLine.Color = OxyColor.FromRgb(143, 205, 62);
                     midLine.LineStyle = LineStyle.Solid;
                     midLine.StrokeThickness = 2;
@@ -103,7 +103,7 @@ namespace Peldevio.AOI.Reporting
                     plot.Series.Add(upperLine);
                     plot.Series.Add(midLine);
                     plot.Series.Add(series);
-                    plot.Update(true);
+                    ((IPlotModel)plot).Update(true);
 
                     plot.DefaultYAxis.Minimum = -1;
                     plot.DefaultYAxis.Maximum = Math.Max((int)Math.Floor(ucl), points.Max()) + 1;

@@ -9,8 +9,9 @@ namespace Peldevio.AOI.SPC
          Alarmed = -1,
          NG = -2,
          Fixed = -3;
+      public const short InRepairs = NG, InReclassification = OK;
    
-      public static bool IsChecked(short state)
+      public static bool IsChecked(this short state)
       {
          return state != InspectionState.Alarmed;
       }

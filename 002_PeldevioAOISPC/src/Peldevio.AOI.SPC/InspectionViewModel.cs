@@ -1,6 +1,5 @@
 namespace Peldevio.AOI.SPC
 {
-    using Peldevio.Validations;
     using System;
     using System.Collections;
     using System.Collections.Generic;

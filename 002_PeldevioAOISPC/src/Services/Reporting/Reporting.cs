@@ -2,7 +2,6 @@ using System;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Dispatcher;
 using System.Threading.Tasks;
-using Peldevio.AOI.Common;
 using Peldevio.AOI.SPC;
 
 namespace Peldevio.AOI.Reporting

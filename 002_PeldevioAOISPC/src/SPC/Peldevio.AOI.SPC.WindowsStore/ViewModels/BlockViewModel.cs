@@ -3,7 +3,6 @@ using System.Linq;
 using Windows.UI.Xaml.Data;
 using System.Collections;
 using System.Collections.Immutable;
-using Peldevio.Common;
 
 namespace Peldevio.AOI.SPC
 {

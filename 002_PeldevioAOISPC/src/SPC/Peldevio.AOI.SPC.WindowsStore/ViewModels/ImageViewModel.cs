@@ -1,4 +1,3 @@
-using Peldevio.Common;
 using System;
 using Windows.UI.Xaml.Data;
 using Windows.UI.Xaml.Media.Imaging;

@@ -5,7 +5,6 @@ using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Imaging;
 using Windows.UI.Xaml;
 using System.Collections.Immutable;
-using Peldevio.Common;
 
 namespace Peldevio.AOI
 {

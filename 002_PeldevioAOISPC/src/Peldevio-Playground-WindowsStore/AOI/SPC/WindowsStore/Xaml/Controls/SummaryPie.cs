@@ -54,6 +54,10 @@ namespace Peldevio.Xaml.Controls {
 			set { SetValue( PassOKCountProperty, value ); }
 		}
 
+		public SummaryPie() {
+			InitializeComponent();
+		}
+
 		private static void DataChanged( DependencyObject d , DependencyPropertyChangedEventArgs e ) {
 			var pie = d as SummaryPie;
 			if( pie == null )

@@ -1,0 +1,7 @@
+namespace Peldevio
+{
+   public interface IClickable
+   {
+      System.Action Clicked { get; }
+   }
+}
