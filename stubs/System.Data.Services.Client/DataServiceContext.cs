@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace System.Data.Services.Common
 {
-    public enum DataServiceProtocolVersion { V1, V2, V3 }
+    public enum DataServiceProtocolVersion { V2 }
 }
 
 namespace System.Data.Services.Client

@@ -202,13 +202,8 @@ namespace System.Data.Services.Client
         {
             switch (v)
             {
-                case null: return "null";
                 case string s: return "'" + s.Replace("'", "''") + "'";
-                case bool b: return b ? "true" : "false";
                 case long l: return l.ToString(CultureInfo.InvariantCulture) + "L";
-                case DateTime d: return "datetime'" + d.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture) + "'";
-                case Guid g: return "guid'" + g + "'";
-                case Enum en: return Convert.ToInt64(en, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                 default: return Convert.ToString(v, CultureInfo.InvariantCulture);
             }
         }

@@ -8,11 +8,7 @@ namespace Microsoft.Data.Edm
     {
     }
 
-    sealed class EdmxModel : IEdmModel
-    {
-        internal EdmxModel(XDocument document) { Document = document; }
-        internal XDocument Document { get; private set; }
-    }
+    sealed class EdmxModel : IEdmModel { }
 }
 
 namespace Microsoft.Data.Edm.Csdl
@@ -21,7 +17,8 @@ namespace Microsoft.Data.Edm.Csdl
     {
         public static IEdmModel Parse(XmlReader reader)
         {
-            return new EdmxModel(XDocument.Load(reader));
+            XDocument.Load(reader);
+            return new EdmxModel();
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
-using System.Xml;
 
 namespace System.Data.Services.Client
 {
@@ -22,8 +21,7 @@ namespace System.Data.Services.Client
         internal static bool IsPrimitive(Type t)
         {
             t = Nullable.GetUnderlyingType(t) ?? t;
-            return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime) ||
-                t == typeof(DateTimeOffset) || t == typeof(TimeSpan) || t == typeof(Guid) || t == typeof(byte[]);
+            return t.IsPrimitive || t == typeof(string) || t == typeof(DateTime) || t == typeof(Guid) || t == typeof(byte[]);
         }
 
         internal object Value(JsonElement e, Type t)
@@ -38,9 +36,6 @@ namespace System.Data.Services.Client
             if (t == typeof(byte[])) return Convert.FromBase64String(s);
             if (t == typeof(Guid)) return Guid.Parse(s);
             if (t == typeof(DateTime)) return DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-            if (t == typeof(DateTimeOffset)) return DateTimeOffset.Parse(s, CultureInfo.InvariantCulture);
-            if (t == typeof(TimeSpan)) return XmlConvert.ToTimeSpan(s);
-            if (t.IsEnum) return Enum.ToObject(t, long.Parse(s, CultureInfo.InvariantCulture));
             return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
         }
 

@@ -55,7 +55,7 @@ namespace Windows.ApplicationModel
 
 namespace Windows.ApplicationModel.Activation
 {
-    public enum ApplicationExecutionState { NotRunning, Running, Suspended, Terminated, ClosedByUser }
+    public enum ApplicationExecutionState { NotRunning, Terminated }
 
     public sealed class LaunchActivatedEventArgs
     {
@@ -102,8 +102,7 @@ namespace Windows.UI.Xaml
 
         public UIElement Content { get; set; }
         public Rect Bounds => new Rect(0, 0, 1366, 768);
-        public bool Visible { get; private set; }
-        public void Activate() => Visible = true;
+        public void Activate() { }
     }
 
     /// <summary>The single-threaded dispatcher: posted work runs on the shell's thread, in order.</summary>

@@ -67,7 +67,6 @@ namespace Windows.UI
         public byte G { get; set; }
         public byte B { get; set; }
         public static Color FromArgb(byte a, byte r, byte g, byte b) => new Color { A = a, R = r, G = g, B = b };
-        public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
     }
 
     public static class Colors
@@ -79,14 +78,11 @@ namespace Windows.UI
 
 namespace Windows.UI.Text
 {
-    public struct FontWeight
-    {
-        public ushort Weight;
-    }
+    public struct FontWeight { }
 
     public static class FontWeights
     {
-        public static FontWeight ExtraBold => new FontWeight { Weight = 800 };
+        public static FontWeight ExtraBold => new FontWeight();
     }
 }
 

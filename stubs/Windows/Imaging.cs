@@ -57,23 +57,14 @@ namespace Windows.UI.Xaml.Media.Imaging
 
 namespace Windows.Storage.Streams
 {
-    public interface IBuffer
-    {
-        uint Capacity { get; }
-        uint Length { get; set; }
-    }
+    public interface IBuffer { }
 
-    public interface IRandomAccessStream : IDisposable
-    {
-        void Seek(ulong position);
-    }
+    public interface IRandomAccessStream : IDisposable { }
 
     internal sealed class WinRTBuffer : IBuffer
     {
         internal readonly byte[] Data;
-        internal WinRTBuffer(byte[] data) { Data = data; Length = (uint)data.Length; }
-        public uint Capacity => (uint)Data.Length;
-        public uint Length { get; set; }
+        internal WinRTBuffer(byte[] data) { Data = data; }
     }
 
     internal static class BufferHelpers
@@ -90,8 +81,8 @@ namespace Windows.Storage.Streams
         public Task<uint> WriteAsync(IBuffer buffer)
         {
             var b = (WinRTBuffer)buffer;
-            Stream.Write(b.Data, 0, (int)b.Length);
-            return Task.FromResult(b.Length);
+            Stream.Write(b.Data, 0, b.Data.Length);
+            return Task.FromResult((uint)b.Data.Length);
         }
 
         public void Dispose() => Stream.Dispose();
@@ -107,8 +98,7 @@ namespace System.Runtime.InteropServices.WindowsRuntime
         /// <summary>A stream over the buffer's own bytes: writes change the buffer.</summary>
         public static Stream AsStream(this IBuffer source)
         {
-            var b = (WinRTBuffer)source;
-            return new MemoryStream(b.Data, 0, (int)b.Length, true);
+            return new MemoryStream(((WinRTBuffer)source).Data, true);
         }
     }
 }

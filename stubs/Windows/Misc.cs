@@ -15,18 +15,14 @@ namespace Windows.Data.Xml.Dom
 {
     public interface IXmlNode
     {
-        string NodeName { get; }
         string InnerText { get; set; }
-        IXmlNode SelectSingleNode(string xpath);
         XmlNodeList SelectNodes(string xpath);
     }
 
-    public sealed class XmlNodeList : IReadOnlyList<IXmlNode>
+    public sealed class XmlNodeList : IEnumerable<IXmlNode>
     {
         readonly List<IXmlNode> _nodes;
         internal XmlNodeList(IEnumerable<IXmlNode> nodes) { _nodes = nodes.ToList(); }
-        public int Count => _nodes.Count;
-        public IXmlNode this[int index] => _nodes[index];
         public IEnumerator<IXmlNode> GetEnumerator() => _nodes.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -45,9 +41,7 @@ namespace Windows.Data.Xml.Dom
     {
         readonly global::System.Xml.XmlNode _node;
         internal XmlNode(global::System.Xml.XmlNode node) { _node = node; }
-        public string NodeName => _node.Name;
         public string InnerText { get { return _node.InnerText; } set { _node.InnerText = value; } }
-        public IXmlNode SelectSingleNode(string xpath) => Dom.Wrap(_node.SelectSingleNode(xpath));
         public XmlNodeList SelectNodes(string xpath) => Dom.Select(_node, xpath);
     }
 
@@ -59,14 +53,12 @@ namespace Windows.Data.Xml.Dom
         public string InnerText { get { return _node.InnerText; } set { _node.InnerText = value; } }
         public IXmlNode SelectSingleNode(string xpath) => Dom.Wrap(_node.SelectSingleNode(xpath));
         public XmlNodeList SelectNodes(string xpath) => Dom.Select(_node, xpath);
-        public string GetAttribute(string attributeName) => _node.GetAttribute(attributeName);
     }
 
     public sealed class XmlDocument : IXmlNode
     {
         readonly global::System.Xml.XmlDocument _node = new global::System.Xml.XmlDocument();
         public void LoadXml(string xml) => _node.LoadXml(xml);
-        public string NodeName => _node.Name;
         public string InnerText { get { return _node.InnerText; } set { _node.InnerText = value; } }
         public IXmlNode SelectSingleNode(string xpath) => Dom.Wrap(_node.SelectSingleNode(xpath));
         public XmlNodeList SelectNodes(string xpath) => Dom.Select(_node, xpath);
@@ -75,7 +67,7 @@ namespace Windows.Data.Xml.Dom
 
 namespace Windows.Networking
 {
-    public enum HostNameType { DomainName, Ipv4, Ipv6, Bluetooth }
+    public enum HostNameType { DomainName }
 
     public sealed class HostName
     {
@@ -107,11 +99,9 @@ namespace Windows.System
 {
     public enum VirtualKey
     {
-        None = 0, Back = 8, Tab = 9, Enter = 13, Escape = 27, Space = 32,
-        PageUp = 33, PageDown = 34, End = 35, Home = 36, Left = 37, Up = 38, Right = 39, Down = 40, Delete = 46,
-        Number0 = 48, Number1, Number2, Number3, Number4, Number5, Number6, Number7, Number8, Number9,
-        NumberPad0 = 96, NumberPad1, NumberPad2, NumberPad3, NumberPad4, NumberPad5, NumberPad6, NumberPad7, NumberPad8, NumberPad9,
-        Multiply = 106, Add = 107, Subtract = 109, Decimal = 110, Divide = 111,
+        Left = 37, Right = 39,
+        Number1 = 49, Number2, Number3, Number4, Number5, Number6, Number7, Number8, Number9,
+        Add = 107, Subtract = 109,
     }
 
     public static class Launcher
@@ -129,12 +119,7 @@ namespace Windows.UI.Popups
 {
     public delegate void UICommandInvokedHandler(IUICommand command);
 
-    public interface IUICommand
-    {
-        object Id { get; set; }
-        UICommandInvokedHandler Invoked { get; set; }
-        string Label { get; set; }
-    }
+    public interface IUICommand { }
 }
 
 namespace Windows.UI.ApplicationSettings
@@ -186,7 +171,7 @@ namespace Windows.UI.ApplicationSettings
 
 namespace Windows.UI.Notifications
 {
-    public enum PeriodicUpdateRecurrence { HalfHour, Hour, SixHours, TwelveHours, Daily }
+    public enum PeriodicUpdateRecurrence { HalfHour }
 
     public static class BadgeUpdateManager
     {

@@ -23,15 +23,7 @@ namespace Windows.UI.Xaml.Controls
 
     public sealed class TextChangedEventArgs : RoutedEventArgs { }
 
-    public sealed class SelectionChangedEventArgs : RoutedEventArgs
-    {
-        public SelectionChangedEventArgs(IList<object> removedItems, IList<object> addedItems)
-        {
-            RemovedItems = removedItems; AddedItems = addedItems;
-        }
-        public IList<object> AddedItems { get; }
-        public IList<object> RemovedItems { get; }
-    }
+    public sealed class SelectionChangedEventArgs : RoutedEventArgs { }
 
     public class Control : FrameworkElement
     {
@@ -103,7 +95,7 @@ namespace Windows.UI.Xaml.Controls
         {
             if (_current.Key != null)
                 _backStack.Add(_current);
-            Show(sourcePageType, parameter, NavigationMode.New);
+            Show(sourcePageType, parameter);
             return true;
         }
 
@@ -112,16 +104,16 @@ namespace Windows.UI.Xaml.Controls
             if (!CanGoBack) return;
             var entry = _backStack[_backStack.Count - 1];
             _backStack.RemoveAt(_backStack.Count - 1);
-            Show(entry.Key, entry.Value, NavigationMode.Back);
+            Show(entry.Key, entry.Value);
         }
 
-        void Show(Type type, object parameter, NavigationMode mode)
+        void Show(Type type, object parameter)
         {
             var page = Activator.CreateInstance(type);
             _current = new KeyValuePair<Type, object>(type, parameter);
             if (page is Page p) p.Frame = this;
             Content = page;
-            (page as Page)?.OnNavigatedTo(new NavigationEventArgs(parameter, mode));
+            (page as Page)?.OnNavigatedTo(new NavigationEventArgs(parameter));
         }
 
         /// <summary>One line per page (back stack, then the current one): type name, parameter kind and value.</summary>
@@ -152,7 +144,7 @@ namespace Windows.UI.Xaml.Controls
             }).ToList();
             if (entries.Count == 0) return;
             _backStack.AddRange(entries.Take(entries.Count - 1));
-            Show(entries[entries.Count - 1].Key, entries[entries.Count - 1].Value, NavigationMode.Refresh);
+            Show(entries[entries.Count - 1].Key, entries[entries.Count - 1].Value);
         }
     }
 
@@ -365,9 +357,7 @@ namespace Windows.UI.Xaml.Controls
 
     public class Button : ButtonBase { }
 
-    public class ListViewBase : Selector { }
-
-    public class ListView : ListViewBase { }
+    public class ListView : Selector { }
 
     public sealed class ProgressRing : Control
     {
@@ -430,15 +420,14 @@ namespace Windows.UI.Xaml.Controls.Primitives
     public class ButtonBase : ContentControl
     {
         public ICommand Command { get; set; }
-        public object CommandParameter { get; set; }
         public event RoutedEventHandler Click;
 
         /// <summary>What a user's click does: Click, then the Command.</summary>
         internal void PerformClick()
         {
             Click?.Invoke(this, new RoutedEventArgs());
-            if (Command != null && Command.CanExecute(CommandParameter))
-                Command.Execute(CommandParameter);
+            if (Command != null && Command.CanExecute(null))
+                Command.Execute(null);
         }
     }
 
@@ -449,7 +438,7 @@ namespace Windows.UI.Xaml.Controls.Primitives
                 new PropertyMetadata(-1, (d, e) => ((Selector)d).OnSelectedIndexChanged((int)e.NewValue)));
         public static readonly DependencyProperty SelectedItemProperty =
             DependencyProperty.Register("SelectedItem", typeof(object), typeof(Selector),
-                new PropertyMetadata(null, (d, e) => ((Selector)d).OnSelectedItemChanged(e.OldValue, e.NewValue)));
+                new PropertyMetadata(null, (d, e) => ((Selector)d).OnSelectedItemChanged(e.NewValue)));
 
         bool _syncing;
 
@@ -483,14 +472,13 @@ namespace Windows.UI.Xaml.Controls.Primitives
             SelectedItem = index >= 0 && index < items.Count ? items[index] : null;
         }
 
-        void OnSelectedItemChanged(object oldItem, object newItem)
+        void OnSelectedItemChanged(object newItem)
         {
             if (_syncing) return;
             _syncing = true;
             SetValueCore(SelectedIndexProperty, GetItems().IndexOf(newItem));
             _syncing = false;
-            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(
-                oldItem == null ? new object[0] : new[] { oldItem }, newItem == null ? new object[0] : new[] { newItem }));
+            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
         }
     }
 
@@ -548,12 +536,9 @@ namespace Windows.UI.Xaml.Documents
 
 namespace Windows.UI.Xaml.Navigation
 {
-    public enum NavigationMode { New, Back, Forward, Refresh }
-
     public sealed class NavigationEventArgs
     {
-        internal NavigationEventArgs(object parameter, NavigationMode mode) { Parameter = parameter; NavigationMode = mode; }
+        internal NavigationEventArgs(object parameter) { Parameter = parameter; }
         public object Parameter { get; }
-        public NavigationMode NavigationMode { get; }
     }
 }

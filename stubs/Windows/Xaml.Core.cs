@@ -20,27 +20,18 @@ namespace Windows.UI.Xaml
     public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
 
     public enum Visibility { Visible, Collapsed }
-    public enum HorizontalAlignment { Left, Center, Right, Stretch }
-    public enum VerticalAlignment { Top, Center, Bottom, Stretch }
+    public enum HorizontalAlignment { Center, Stretch }
+    public enum VerticalAlignment { Center, Stretch }
 
     public class RoutedEventArgs : EventArgs
     {
     }
 
-    public sealed class SizeChangedEventArgs : RoutedEventArgs
-    {
-        internal SizeChangedEventArgs(Size previousSize, Size newSize) { PreviousSize = previousSize; NewSize = newSize; }
-        public Size PreviousSize { get; }
-        public Size NewSize { get; }
-    }
+    public sealed class SizeChangedEventArgs : RoutedEventArgs { }
 
     public sealed class DependencyPropertyChangedEventArgs
     {
-        internal DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
-        {
-            Property = property; OldValue = oldValue; NewValue = newValue;
-        }
-        public DependencyProperty Property { get; }
+        internal DependencyPropertyChangedEventArgs(object oldValue, object newValue) { OldValue = oldValue; NewValue = newValue; }
         public object OldValue { get; }
         public object NewValue { get; }
     }
@@ -72,8 +63,6 @@ namespace Windows.UI.Xaml
 
         public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
             => Register(name, propertyType, ownerType, defaultMetadata);
-
-        public override string ToString() => Name;
     }
 
     public class DependencyObject
@@ -109,7 +98,7 @@ namespace Windows.UI.Xaml
             _values[dp] = value;
             if (Equals(old, value))
                 return;
-            dp.Changed?.Invoke(this, new DependencyPropertyChangedEventArgs(dp, old, value));
+            dp.Changed?.Invoke(this, new DependencyPropertyChangedEventArgs(old, value));
             DependencyPropertyChanged?.Invoke(dp);
         }
     }
@@ -270,7 +259,7 @@ namespace Windows.UI.Xaml
             var old = RenderSize;
             RenderSize = result;
             if (old.Width != result.Width || old.Height != result.Height)
-                SizeChanged?.Invoke(this, new SizeChangedEventArgs(old, result));
+                SizeChanged?.Invoke(this, new SizeChangedEventArgs());
         }
 
         public void SetBinding(DependencyProperty dp, BindingBase binding)
@@ -305,9 +294,7 @@ namespace Windows.UI.Xaml
 
     public struct Duration
     {
-        public Duration(TimeSpan timeSpan) { TimeSpan = timeSpan; }
-        public TimeSpan TimeSpan { get; }
-        public static implicit operator Duration(TimeSpan timeSpan) => new Duration(timeSpan);
+        public static implicit operator Duration(TimeSpan timeSpan) => new Duration();
     }
 
     public sealed class VisualState : DependencyObject
@@ -317,7 +304,6 @@ namespace Windows.UI.Xaml
 
     public sealed class VisualStateGroup : DependencyObject
     {
-        public string Name { get; set; }
         public IList<VisualState> States { get; } = new List<VisualState>();
         public VisualState CurrentState { get; internal set; }
     }
@@ -383,7 +369,7 @@ namespace Windows.UI.Xaml
 
 namespace Windows.UI.Xaml.Data
 {
-    public enum BindingMode { OneWay = 1, OneTime = 2, TwoWay = 3 }
+    public enum BindingMode { OneWay = 1, OneTime = 2 }
 
     public interface IValueConverter
     {
@@ -487,7 +473,6 @@ namespace Windows.UI.Xaml.Data
 
     public interface ICollectionViewGroup
     {
-        object Group { get; }
         IObservableVector<object> GroupItems { get; }
     }
 
@@ -548,12 +533,7 @@ namespace Windows.UI.Xaml.Data
 
     internal sealed class CollectionViewGroup : ICollectionViewGroup
     {
-        internal CollectionViewGroup(object group)
-        {
-            Group = group;
-            GroupItems = new LiveList(() => ((IEnumerable)group).Cast<object>());
-        }
-        public object Group { get; }
+        internal CollectionViewGroup(object group) { GroupItems = new LiveList(() => ((IEnumerable)group).Cast<object>()); }
         public IObservableVector<object> GroupItems { get; }
     }
 

@@ -8,18 +8,16 @@ using Windows.UI.Xaml.Media;
 
 namespace Windows.UI.Xaml.Media
 {
-    public enum Stretch { None, Fill, Uniform, UniformToFill }
+    public enum Stretch { Uniform }
     public enum SweepDirection { Counterclockwise, Clockwise }
-    public enum FillRule { EvenOdd, Nonzero }
+    public enum FillRule { Nonzero }
 
     public class Brush : DependencyObject { }
 
     public sealed class SolidColorBrush : Brush
     {
-        public SolidColorBrush() { }
         public SolidColorBrush(Color color) { Color = color; }
         public Color Color { get; set; }
-        public override string ToString() => Color.ToString();
 
         /// <summary>XAML's brush syntax: a colour name ("Red", "LimeGreen") or "#AARRGGBB" / "#RRGGBB".</summary>
         internal static SolidColorBrush Parse(string text)
@@ -107,18 +105,16 @@ namespace Windows.UI.Xaml.Media
 
     public class Transform : GeneralTransform { }
 
-    /// <summary>Rotation by Angle degrees (clockwise on screen, y down) about (CenterX, CenterY).</summary>
+    /// <summary>Rotation by Angle degrees (clockwise on screen, y down) about the origin.</summary>
     public sealed class RotateTransform : Transform
     {
         public double Angle { get; set; }
-        public double CenterX { get; set; }
-        public double CenterY { get; set; }
 
         public override Point TransformPoint(Point point)
         {
             var a = Angle * Math.PI / 180;
-            double cos = Math.Cos(a), sin = Math.Sin(a), dx = point.X - CenterX, dy = point.Y - CenterY;
-            return new Point(CenterX + dx * cos - dy * sin, CenterY + dx * sin + dy * cos);
+            double cos = Math.Cos(a), sin = Math.Sin(a);
+            return new Point(point.X * cos - point.Y * sin, point.X * sin + point.Y * cos);
         }
     }
 
@@ -188,41 +184,32 @@ namespace Windows.UI.Xaml.Shapes
 
 namespace Windows.UI.Xaml.Media.Animation
 {
-    public enum ClockState { Active, Filling, Stopped }
-    public enum EdgeTransitionLocation { Top, Left, Bottom, Right }
+    public enum EdgeTransitionLocation { Left, Right }
 
     public struct RepeatBehavior
     {
-        public static RepeatBehavior Forever => new RepeatBehavior { IsForever = true };
-        public bool IsForever { get; private set; }
+        public static RepeatBehavior Forever => new RepeatBehavior();
     }
 
     public struct KeyTime
     {
-        public TimeSpan TimeSpan { get; private set; }
-        public static KeyTime FromTimeSpan(TimeSpan timeSpan) => new KeyTime { TimeSpan = timeSpan };
+        public static KeyTime FromTimeSpan(TimeSpan timeSpan) => new KeyTime();
     }
 
     public class Timeline : DependencyObject
     {
         public Duration Duration { get; set; }
         public RepeatBehavior RepeatBehavior { get; set; }
-        internal DependencyObject Target;
-        internal string TargetProperty;
     }
 
+    /// <summary>Nothing is animated.</summary>
     public sealed class Storyboard : Timeline
     {
-        ClockState _state = ClockState.Stopped;
-
         public IList<Timeline> Children { get; } = new List<Timeline>();
 
-        public static void SetTarget(Timeline timeline, DependencyObject target) => timeline.Target = target;
-        public static void SetTargetProperty(Timeline element, string path) => element.TargetProperty = path;
-
-        /// <summary>Marks the storyboard running (nothing is animated).</summary>
-        public void Begin() => _state = ClockState.Active;
-        public ClockState GetCurrentState() => _state;
+        public static void SetTarget(Timeline timeline, DependencyObject target) { }
+        public static void SetTargetProperty(Timeline element, string path) { }
+        public void Begin() { }
     }
 
     public sealed class DoubleAnimationUsingKeyFrames : Timeline

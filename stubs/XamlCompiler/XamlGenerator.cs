@@ -31,7 +31,6 @@ namespace XamlCompiler
     {
         private const string Presentation = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
         private static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
-        private static readonly XNamespace Mc = "http://schemas.openxmlformats.org/markup-compatibility/2006";
         private static readonly string[] PresentationNamespaces = {
             "Windows.UI.Xaml", "Windows.UI.Xaml.Controls", "Windows.UI.Xaml.Controls.Primitives",
             "Windows.UI.Xaml.Shapes", "Windows.UI.Xaml.Media" };
@@ -44,7 +43,6 @@ namespace XamlCompiler
         private readonly Compilation compilation;
         private readonly StringBuilder fields = new StringBuilder();
         private readonly StringBuilder body = new StringBuilder();
-        private readonly HashSet<string> ignored = new HashSet<string> { Mc.NamespaceName, "http://schemas.microsoft.com/expression/blend/2008" };
         private SourceText text;
         private int count;
 
@@ -73,25 +71,12 @@ namespace XamlCompiler
             var cls = (string)root.Attribute(X + "Class");
             if (cls == null)
                 return;
-            foreach (var prefix in ((string)root.Attribute(Mc + "Ignorable") ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                var ns = root.GetNamespaceOfPrefix(prefix);
-                if (ns != null)
-                    ignored.Add(ns.NamespaceName);
-            }
-
             var rootType = Resolve(root.Name);
             if (rootType == null)
                 Warn(root, "unknown root type " + root.Name.LocalName + "; InitializeComponent builds nothing");
             var target = compilation.GetTypeByMetadataName(cls) ?? rootType;
             if (target != null)
             {
-                var xname = NameOf(root);
-                if (xname != null && rootType != null)
-                {
-                    AddField(root, rootType, xname);
-                    body.AppendLine($"            this.{xname} = this;");
-                }
                 SetAttributes(root, "this", target);
                 foreach (var child in root.Elements())
                     Build(child, "this", target);
@@ -112,14 +97,12 @@ namespace XamlCompiler
             src.AppendLine("            _contentLoaded = true;");
             src.Append(body);
             src.AppendLine("        }").AppendLine("    }");
-            var isExe = compilation.Options.OutputKind == OutputKind.ConsoleApplication || compilation.Options.OutputKind == OutputKind.WindowsApplication;
-            if (isExe && DerivesFrom(rootType, "Windows.UI.Xaml.Application"))
+            if (DerivesFrom(rootType, "Windows.UI.Xaml.Application"))
             {
-                src.AppendLine().AppendLine("#if !DISABLE_XAML_GENERATED_MAIN");
-                src.AppendLine("    public static class Program").AppendLine("    {");
+                src.AppendLine().AppendLine("    public static class Program").AppendLine("    {");
                 src.AppendLine("        static void Main(string[] args)").AppendLine("        {");
                 src.AppendLine($"            global::Windows.UI.Xaml.Application.Start(p => new global::{cls}());");
-                src.AppendLine("        }").AppendLine("    }").AppendLine("#endif");
+                src.AppendLine("        }").AppendLine("    }");
             }
             if (ns0 != null)
                 src.AppendLine("}");
@@ -129,11 +112,6 @@ namespace XamlCompiler
         // Creates one element (and its subtree), names it, sets its attributes and puts it in its parent.
         private void Build(XElement element, string parent, ITypeSymbol parentType)
         {
-            if (element.Name.LocalName.Contains("."))
-            {
-                Warn(element, $"property element <{element.Name.LocalName}> is not supported; skipped");
-                return;
-            }
             var type = Resolve(element.Name);
             if (type == null)
             {
@@ -143,17 +121,15 @@ namespace XamlCompiler
             var v = "e" + (++count);
             var typeName = type.ToDisplayString(Global);
             body.AppendLine($"            var {v} = new {typeName}();");
-            var xname = NameOf(element);
+            var xname = (string)element.Attribute(X + "Name");
             if (xname != null)
             {
-                AddField(element, type, xname);
+                fields.AppendLine($"        private {typeName} {xname};");
                 body.AppendLine($"            this.{xname} = {v};");
                 if (FindProperty(type, "Name") != null)
                     body.AppendLine($"            {v}.Name = {Literal(xname)};");
             }
             SetAttributes(element, v, type);
-            if (element.Nodes().OfType<XText>().Any(t => !string.IsNullOrWhiteSpace(t.Value)))
-                Warn(element, $"text content of <{element.Name.LocalName}> is not supported; skipped");
 
             if (DerivesFrom(parentType, "Windows.UI.Xaml.Controls.Panel"))
                 body.AppendLine($"            {parent}.Children.Add({v});");
@@ -161,8 +137,6 @@ namespace XamlCompiler
                 body.AppendLine($"            {parent}.Child = {v};");
             else if (FindProperty(parentType, "Content") != null)
                 body.AppendLine($"            {parent}.Content = {v};");
-            else if (FindProperty(parentType, "Items", false) != null)
-                body.AppendLine($"            {parent}.Items.Add({v});");
             else
                 Warn(element, $"{parentType.Name} cannot hold a child element; {element.Name.LocalName} is not added");
             foreach (var child in element.Elements())
@@ -175,18 +149,16 @@ namespace XamlCompiler
             {
                 var ns = attr.Name.NamespaceName;
                 var local = attr.Name.LocalName;
-                if (attr.IsNamespaceDeclaration || ignored.Contains(ns) || (ns.Length == 0 && local == "Name"))
+                if (attr.IsNamespaceDeclaration)
                     continue;
                 if (ns == X.NamespaceName)
                 {
-                    if (local != "Name" && local != "Class" && local != "FieldModifier")
+                    if (local != "Name" && local != "Class")
                         Warn(attr, $"x:{local} is not supported; skipped");
                     continue;
                 }
                 var value = attr.Value;
-                if (value.StartsWith("{}"))
-                    value = value.Substring(2);
-                else if (value.StartsWith("{"))
+                if (value.StartsWith("{"))
                 {
                     Warn(attr, $"markup extension {value} for {local} is not supported (bindings and resources are set from code); skipped");
                     continue;
@@ -228,33 +200,17 @@ namespace XamlCompiler
         // The C# expression for a XAML attribute string as the given type, or null if it is not supported.
         private static string Convert(ITypeSymbol type, string value)
         {
-            if (type is INamedTypeSymbol n && n.OriginalDefinition.SpecialType == SpecialType.System_Nullable_T)
-                type = n.TypeArguments[0];
             var inv = CultureInfo.InvariantCulture;
             switch (type.SpecialType)
             {
                 case SpecialType.System_String:
-                case SpecialType.System_Object:
                     return Literal(value);
                 case SpecialType.System_Boolean:
                     return bool.TryParse(value, out var b) ? (b ? "true" : "false") : null;
                 case SpecialType.System_Double:
-                case SpecialType.System_Single:
-                    var t = type.SpecialType == SpecialType.System_Double ? "double" : "float";
-                    if (value.Equals("Auto", StringComparison.OrdinalIgnoreCase) || value.Equals("NaN", StringComparison.OrdinalIgnoreCase))
-                        return t + ".NaN";
-                    if (!double.TryParse(value, NumberStyles.Float, inv, out var d))
-                        return null;
-                    return double.IsInfinity(d) ? t + (d > 0 ? ".PositiveInfinity" : ".NegativeInfinity")
-                        : (t == "float" ? "(float)" : "") + d.ToString("R", inv) + "d";
+                    return double.TryParse(value, NumberStyles.Float, inv, out var d) && !double.IsNaN(d) && !double.IsInfinity(d) ? d.ToString("R", inv) + "d" : null;
                 case SpecialType.System_Int32:
-                case SpecialType.System_Int64:
-                case SpecialType.System_Int16:
-                case SpecialType.System_Byte:
-                case SpecialType.System_UInt32:
-                    if (!long.TryParse(value, NumberStyles.Integer, inv, out var l))
-                        return null;
-                    return type.SpecialType == SpecialType.System_Int32 ? l.ToString(inv) : $"(({type.ToDisplayString(Global)})({l}))";
+                    return int.TryParse(value, NumberStyles.Integer, inv, out var i) ? i.ToString(inv) : null;
             }
             if (type.TypeKind == TypeKind.Enum)
             {
@@ -264,24 +220,15 @@ namespace XamlCompiler
             return null;
         }
 
-        // The default xmlns maps to the Windows.UI.Xaml namespaces (first that has the type), using:Ns / clr-namespace:Ns to Ns.
+        // The default xmlns maps to the Windows.UI.Xaml namespaces (first that has the type), using:Ns to Ns.
         private INamedTypeSymbol Resolve(XName name)
         {
             var uri = name.NamespaceName;
             IEnumerable<string> namespaces = uri == Presentation ? PresentationNamespaces
                 : uri.StartsWith("using:") ? new[] { uri.Substring(6) }
-                : uri.StartsWith("clr-namespace:") ? new[] { uri.Substring(14).Split(';')[0] }
                 : Enumerable.Empty<string>();
             return namespaces.Select(ns => compilation.GetTypeByMetadataName(ns + "." + name.LocalName)).FirstOrDefault(t => t != null);
         }
-
-        private void AddField(XElement element, ITypeSymbol type, string xname)
-        {
-            var modifier = ((string)element.Attribute(X + "FieldModifier") ?? "private").ToLowerInvariant();
-            fields.AppendLine($"        {modifier} {type.ToDisplayString(Global)} {xname};");
-        }
-
-        private static string NameOf(XElement element) => (string)(element.Attribute(X + "Name") ?? element.Attribute("Name"));
 
         private static IEnumerable<ITypeSymbol> Bases(ITypeSymbol type)
         {
@@ -295,10 +242,10 @@ namespace XamlCompiler
         private static T FindMember<T>(ITypeSymbol type, string name) where T : class, ISymbol =>
             type == null ? null : Bases(type).SelectMany(t => t.GetMembers(name)).OfType<T>().FirstOrDefault(m => !m.IsStatic);
 
-        private static IPropertySymbol FindProperty(ITypeSymbol type, string name, bool settable = true)
+        private static IPropertySymbol FindProperty(ITypeSymbol type, string name)
         {
             var p = FindMember<IPropertySymbol>(type, name);
-            return p != null && (!settable || p.SetMethod != null) ? p : null;
+            return p?.SetMethod != null ? p : null;
         }
 
         private static string Literal(string value) => SymbolDisplay.FormatLiteral(value, true);

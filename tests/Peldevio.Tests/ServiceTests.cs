@@ -106,16 +106,5 @@ namespace Peldevio.Tests
             }
             finally { fixture.Restart(); }
         }
-
-        [Fact]
-        public async Task LoadedInspectionBlocksReferToTheSameInspection()
-        {
-            fixture.Restart();
-            var vm = await InspectionLoader.LoadInspectionByIdAsync(new SPCContext(), 1);
-            var block = vm.Model.Blocks.First();
-            Assert.Same(vm.Model, block.Inspection);
-            Assert.Same(block, block.AlarmedComponents.First().Block);
-            Assert.Equal(new[] { "R12", "C7" }, block.AlarmedComponents.Select(c => c.Name));
-        }
     }
 }

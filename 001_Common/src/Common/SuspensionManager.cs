@@ -19,15 +19,6 @@ namespace Peldevio.AOI.Inspecting.Common
         private static Dictionary<string, object> _sessionState = new Dictionary<string, object>();
         private static Dictionary<string, Frame> _registeredFrames = new Dictionary<string, Frame>();
 
-        /// <summary>
-        /// Provides access to global session state for the current session.  Values must be
-        /// serializable by DataContractSerializer (strings and numbers).
-        /// </summary>
-        public static Dictionary<string, object> SessionState
-        {
-            get { return _sessionState; }
-        }
-
         private static string SessionStateFile
         {
             get { return Path.Combine(ApplicationData.Current.LocalFolder.Path, sessionStateFilename); }
@@ -98,10 +89,6 @@ namespace Peldevio.AOI.Inspecting.Common
 
     public class SuspensionManagerException : Exception
     {
-        public SuspensionManagerException()
-        {
-        }
-
         public SuspensionManagerException(Exception e)
             : base("SuspensionManager failed", e)
         {

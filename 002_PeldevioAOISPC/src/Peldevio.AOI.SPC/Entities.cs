@@ -251,75 +251,52 @@ namespace Peldevio.AOI.SPC
       public Block Block { get; set; }
    }
 
-   public class BoardImage : IImage
+   /// <summary>
+   /// 各图像实体的共同部分；Uri 为 SPC 服务器提供该图像的路径
+   /// </summary>
+   public abstract class ImageEntity : IImage
    {
       public Guid Id { get; set; }
+      public string IPE { get; set; }
+      public double Width { get; set; }
+      public double Height { get; set; }
+      public byte[] Content { get; set; }
+      public string Uri { get { return "images/" + this.GetType().Name + "/" + this.Id; } }
+   }
+
+   public class BoardImage : ImageEntity
+   {
       public long InspectionId { get; set; }
-      public string IPE { get; set; }
-      public double Width { get; set; }
-      public double Height { get; set; }
-      public byte[] Content { get; set; }
       public Inspection Inspection { get; set; }
-      public string Uri { get { return "images/BoardImage/" + this.Id; } }
    }
 
-   public class AlarmedComponentImage : IImage
+   public class AlarmedComponentImage : ImageEntity
    {
-      public Guid Id { get; set; }
       public long AlarmedComponentId { get; set; }
-      public string IPE { get; set; }
-      public double Width { get; set; }
-      public double Height { get; set; }
-      public byte[] Content { get; set; }
       public AlarmedComponent AlarmedComponent { get; set; }
-      public string Uri { get { return "images/AlarmedComponentImage/" + this.Id; } }
    }
 
-   public class ComponentReferenceImage : IImage
+   public class ComponentReferenceImage : ImageEntity
    {
-      public Guid Id { get; set; }
       public long AlarmedComponentId { get; set; }
-      public string IPE { get; set; }
-      public double Width { get; set; }
-      public double Height { get; set; }
-      public byte[] Content { get; set; }
       public AlarmedComponent AlarmedComponent { get; set; }
-      public string Uri { get { return "images/ComponentReferenceImage/" + this.Id; } }
    }
 
-   public class AlarmImage : IImage
+   public class AlarmImage : ImageEntity
    {
-      public Guid Id { get; set; }
       public long AlarmId { get; set; }
-      public string IPE { get; set; }
-      public double Width { get; set; }
-      public double Height { get; set; }
-      public byte[] Content { get; set; }
       public Alarm Alarm { get; set; }
-      public string Uri { get { return "images/AlarmImage/" + this.Id; } }
    }
 
-   public class BarcodeImage : IImage
+   public class BarcodeImage : ImageEntity
    {
-      public Guid Id { get; set; }
       public long BarcodeId { get; set; }
-      public string IPE { get; set; }
-      public double Width { get; set; }
-      public double Height { get; set; }
-      public byte[] Content { get; set; }
       public Barcode Barcode { get; set; }
-      public string Uri { get { return "images/BarcodeImage/" + this.Id; } }
    }
 
-   public class GlobalAlarmImage : IImage
+   public class GlobalAlarmImage : ImageEntity
    {
-      public Guid Id { get; set; }
       public long GlobalAlarmId { get; set; }
-      public string IPE { get; set; }
-      public double Width { get; set; }
-      public double Height { get; set; }
-      public byte[] Content { get; set; }
       public GlobalAlarm GlobalAlarm { get; set; }
-      public string Uri { get { return "images/GlobalAlarmImage/" + this.Id; } }
    }
 }
