@@ -17,13 +17,17 @@ namespace Peldevio
                     sb.Append(s);
                 });
             else
+            {
+                var first = true;
                 items.ForEach(s => 
                 {
-                    if (sb.Length != 0)
+                    if (!first)
                         sb.Append(separator);
 
+                    first = false;
                     sb.Append(s);
                 });
+            }
 
             return sb.ToString();
         }

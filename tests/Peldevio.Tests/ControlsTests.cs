@@ -56,8 +56,8 @@ namespace Peldevio.Tests
             Assert.All(paths, p => Assert.True(ColorOf(p.Fill).Equals(Colors.Red) && p.Stroke == null));
             Assert.Equal(0.6, grid.Opacity);
             panel.Measure(Infinite);
-            Assert.Equal(50, panel.DesiredSize.Width, 6);
-            Assert.Equal(30, panel.DesiredSize.Height, 6);
+            Assert.Equal(41, panel.DesiredSize.Width, 6);
+            Assert.Equal(21, panel.DesiredSize.Height, 6);
 
             var stroked = new ComponentImagePanel(false, false, 0, false) { AlarmedItem = item };
             var path = (Path)((Grid)stroked.Children.Last()).Children.Single();
@@ -101,8 +101,11 @@ namespace Peldevio.Tests
             uniform.Measure(new Size(400, 100));
             Assert.Equal(new Size(200, 0), uniform.DesiredSize);
             uniform.Arrange(new Rect(0, 0, 400, 100));
-            Assert.Equal(new[] { 0.0, 100, 200, 300 }, uk.Select(k => LayoutInformation.GetLayoutSlot(k).X));
-            Assert.All(uk, k => Assert.Equal(new Size(100, 100), k.RenderSize));
+            Assert.Equal(new[] { 0.0, 50, 100, 150 }, uk.Select(k => LayoutInformation.GetLayoutSlot(k).X));
+            Assert.All(uk, k => Assert.Equal(new Size(50, 100), k.RenderSize));
+            var emptyGrid = new UniformGrid();
+            emptyGrid.Measure(new Size(400, 100));
+            Assert.Equal(new Size(0, 0), emptyGrid.DesiredSize);
 
             var clip = new ClipBorder();
             var ck = Kids(clip, 2);
@@ -181,6 +184,8 @@ namespace Peldevio.Tests
                 Assert.True(!zoom.ZoomInCommand.CanExecute(null) && zoom.ZoomOutCommand.CanExecute(null));
                 LibraryTests.InCulture("en-US", () => Assert.Equal("400.0%", zoom.ZoomText));
                 Assert.Contains("ZoomText", changed);
+                Assert.True(RelayCommand.Create<IEnumerable<int>>(_ => { }, l => l.Count() == 0).CanExecute(new List<int>()));
+                Assert.False(RelayCommand.Create<int>(_ => { }, i => i != 0).CanExecute(null));
             }
             finally
             {
@@ -209,7 +214,7 @@ namespace Peldevio.Tests
             var px = new byte[4 * 8 * 4];
             masked.PixelBuffer.AsStream().Read(px, 0, px.Length);
             Assert.Equal(new[] { 0, 127, 255, 255, 255, 255, 127, 0 }, Enumerable.Range(0, 8).Select(y => (int)px[y * 16 + 4 * 3 + 3]));
-            Assert.Equal(255, px[2]);
+            Assert.Equal(new[] { 0, 127, 255 }, Enumerable.Range(0, 3).Select(y => (int)px[y * 16 + 2]));
 
             var item = await ImageItem.CreateAsync(50, 40, 0, 2, png);
             var t = (TranslateTransform)item.Transform;

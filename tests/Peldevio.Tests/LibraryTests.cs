@@ -57,13 +57,15 @@ namespace Peldevio.Tests
         {
             const string xml = "<defects><defect><default>OK</default><en>Good</en></defect>" +
                 "<defect><default>X1</default><en>Name-en</en><en-US>Name-US</en-US></defect>" +
-                "<defect><default> </default><en>blank</en></defect><defect><en>nocode</en></defect></defects>";
+                "<defect><default> </default><en>blank</en></defect><defect><en>nocode</en></defect>" +
+                "<defect><default>X2</default><en>Name-en</en></defect></defects>";
             var defs = DefectDefinitions.Load(xml);
-            Assert.Equal(new[] { "X1" }, defs.Defects);
+            Assert.Equal(new[] { "X1", "X2" }, defs.Defects);
             Assert.Equal("Name-US", defs.Dictionary.GetValueOrDefault(new CultureInfo("en-US"), "X1"));
             Assert.Equal("Name-en", defs.Dictionary.GetValueOrDefault(new CultureInfo("en-GB"), "X1"));
             Assert.Equal("X1", defs.Dictionary.GetValueOrDefault(new CultureInfo("fr-FR"), "X1"));
             Assert.Equal("X1", defs.RevertDictionary["Name-US"]);
+            Assert.Equal("X1", defs.RevertDictionary["Name-en"]);
             Assert.Equal("OK", defs.RevertDictionary["Good"]);
             Assert.False(defs.RevertDictionary.ContainsKey("blank"));
             InCulture("en-GB", () =>
@@ -152,6 +154,9 @@ namespace Peldevio.Tests
             var whole = new InspectionViewModel(null, Defs, Board(), "BC0");
             Assert.False(whole.InSingleBoardReparingMode);
             Assert.Equal(3, whole.Blocks.Count);
+            var unmatched = new InspectionViewModel(null, Defs, Board(), "none");
+            Assert.False(unmatched.InSingleBoardReparingMode);
+            Assert.Equal(3, unmatched.Blocks.Count);
 
             var reclass = new InspectionViewModel(null, Defs, Board(InspectionState.OK), "BC1");
             Assert.True(reclass.InReclassificationMode && !reclass.InRepairMode && !reclass.InSingleBoardReparingMode);
@@ -195,10 +200,10 @@ namespace Peldevio.Tests
             var c1 = vm.Blocks[1].AlarmedComponents[0];
             Assert.Equal((100.0, 50.0, 40.0, 20.0), (c1.X, c1.Y, c1.Width, c1.Height));
             Assert.Equal((5.0, 5.0), (c0.Alarms[0].Width, c0.Alarms[0].Height));
-            Assert.Equal(50, c0.BoundsSize.Width, 6);
-            Assert.Equal(30, c0.BoundsSize.Height, 6);
-            Assert.Equal(30, c1.BoundsSize.Width, 6);
-            Assert.Equal(50, c1.BoundsSize.Height, 6);
+            Assert.Equal(41, c0.BoundsSize.Width, 6);
+            Assert.Equal(21, c0.BoundsSize.Height, 6);
+            Assert.Equal(21, c1.BoundsSize.Width, 6);
+            Assert.Equal(41, c1.BoundsSize.Height, 6);
             Assert.Equal(("C0", "C1@1"), (c0.NameWithBlock, c1.ToString()));
             Assert.Same(vm, c1.Block.Inspection);
             Assert.Equal(new[] { "偏移" }, c1.AlarmTypes);

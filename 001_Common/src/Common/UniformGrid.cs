@@ -31,7 +31,7 @@ namespace Peldevio.AOI.Inspecting
 
         protected override Size ArrangeOverride(Size finalSize)
         {
-            var h = finalSize.Width / Children.Count;
+            var h = Math.Min(ItemMaxWidth, finalSize.Width / Children.Count);
             var v = finalSize.Height;
 
             for (int i = 0; i < Children.Count; i++)
@@ -57,7 +57,7 @@ namespace Peldevio.AOI.Inspecting
                 child.Measure(size);
             }
 
-            return new Size(width * Children.Count, 0);
+            return new Size(Children.Count == 0 ? 0 : width * Children.Count, 0);
         }
     }
 }

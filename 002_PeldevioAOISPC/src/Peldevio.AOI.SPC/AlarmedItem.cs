@@ -70,9 +70,8 @@ namespace Peldevio.AOI.SPC
             double width = Math.Max(Math.Abs(bounds.Left), Math.Abs(bounds.Right)) * 2;
             double height = Math.Max(Math.Abs(bounds.Top), Math.Abs(bounds.Bottom)) * 2;
 
-            var k = this.Block.Inspection.Model.MMPerPixel;
             // 额外宽度一个像素形成空隙
-            return new Windows.Foundation.Size(width + 1.0 / k, height + 1.0 / k);
+            return new Windows.Foundation.Size(width + 1.0, height + 1.0);
          }
       }
       /// <summary>

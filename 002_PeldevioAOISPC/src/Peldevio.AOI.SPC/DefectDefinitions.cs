@@ -51,7 +51,8 @@ namespace Peldevio.AOI
             .SelectMany(pair => pair.Value.Dictionary
                .Select(pair2 => new KeyValuePair<string, string>(pair2.Value, pair.Key)))
             .Distinct()
-            .ToImmutableDictionary();
+            .GroupBy(pair => pair.Key)
+            .ToImmutableDictionary(g => g.Key, g => g.Select(pair => pair.Value).Min(System.StringComparer.Ordinal));
       }
 
       public string Get(string key)
@@ -70,7 +71,8 @@ namespace Peldevio.AOI
 
       public static DefectDefinitions Load(System.IO.Stream stream)
       {
-         return Load(new System.IO.StreamReader(stream, System.Text.Encoding.UTF8).ReadToEnd());
+         using (var reader = new System.IO.StreamReader(stream, System.Text.Encoding.UTF8))
+            return Load(reader.ReadToEnd());
       }
 
       public static bool EqualsOK(string defect)

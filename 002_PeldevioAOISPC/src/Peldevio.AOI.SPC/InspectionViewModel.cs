@@ -20,7 +20,7 @@ namespace Peldevio.AOI.SPC
             {
                 singleBoardBarcode = singleBoardBarcode.Trim();
                 var blocks = model.Blocks.Where(b => b.Barcodes.Any(bc => string.Equals(bc.Value, singleBoardBarcode, StringComparison.OrdinalIgnoreCase))).ToList();
-                if (blocks.Count != 1 || blocks[0].Index != 0)
+                if (blocks.Count > 0 && (blocks.Count != 1 || blocks[0].Index != 0))
                 {
                     InSingleBoardReparingMode = true;
                     foreach (var block in model.Blocks.Where(b => !blocks.Contains(b)).ToList())

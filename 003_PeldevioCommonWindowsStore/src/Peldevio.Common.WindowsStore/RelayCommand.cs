@@ -26,7 +26,7 @@ public class RelayCommand<T> : ICommand
     }
 
     [DebuggerStepThrough]
-    public bool CanExecute(object? parameter) => _canExecute == null || _canExecute((T)Convert.ChangeType(parameter, typeof(T))!);
+    public bool CanExecute(object? parameter) => _canExecute == null || _canExecute(parameter is T t ? t : parameter == null ? default! : (T)Convert.ChangeType(parameter, typeof(T))!);
 
     public event EventHandler? CanExecuteChanged;
 
@@ -35,7 +35,7 @@ public class RelayCommand<T> : ICommand
         if (parameter is T t)
             _execute(t);
         else
-            _execute((T)Convert.ChangeType(parameter, typeof(T))!);
+            _execute(parameter == null ? default! : (T)Convert.ChangeType(parameter, typeof(T))!);
     }
     public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 }

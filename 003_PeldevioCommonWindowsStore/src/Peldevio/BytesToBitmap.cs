@@ -40,9 +40,14 @@ namespace Peldevio
                   {
                      var idx = bmp.PixelWidth * y + x;
                      pixels[idx * 4 + 3] = a;
+                     // the pixel buffer is premultiplied: colours scale with the alpha
+                     for(var c = 0; c < 3; c++)
+                        pixels[idx * 4 + c] = (byte)(pixels[idx * 4 + c] * a / 255);
 
                      idx = bmp.PixelWidth * (bmp.PixelHeight - 1 - y) + x;
                      pixels[idx * 4 + 3] = a;
+                     for(var c = 0; c < 3; c++)
+                        pixels[idx * 4 + c] = (byte)(pixels[idx * 4 + c] * a / 255);
                   }
                }
 

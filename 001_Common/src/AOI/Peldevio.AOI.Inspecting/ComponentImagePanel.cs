@@ -37,7 +37,7 @@ namespace Peldevio.AOI.Inspecting
             get; private set;
         }
 
-        public DependencyProperty AlarmedItemProperty =
+        public static readonly DependencyProperty AlarmedItemProperty =
             DependencyProperty.Register("AlarmedItem",
             typeof(Object), typeof(ComponentImagePanel),
                 new PropertyMetadata(null, AlarmedItemPropertyChanged));
@@ -55,7 +55,7 @@ namespace Peldevio.AOI.Inspecting
             }
         }
 
-        public DependencyProperty ItemTemplateProperty =
+        public static readonly DependencyProperty ItemTemplateProperty =
             DependencyProperty.Register(
                 "ItemTemplate", typeof(DataTemplate),
                 typeof(ComponentImagePanel),

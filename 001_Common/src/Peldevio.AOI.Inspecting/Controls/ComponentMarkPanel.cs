@@ -16,7 +16,7 @@ namespace Peldevio.AOI.Inspecting
             get { return (object)GetValue(AlarmedItemProperty); }
             set { SetValue(AlarmedItemProperty, value); }
         }
-        public DependencyProperty AlarmedItemProperty = DependencyProperty.Register("AlarmedItem",
+        public static readonly DependencyProperty AlarmedItemProperty = DependencyProperty.Register("AlarmedItem",
             typeof(object), typeof(ComponentMarkPanel), new PropertyMetadata(null, AlarmedItemPropertyChanged));
 
         public DataTemplate ItemTemplate
@@ -24,7 +24,7 @@ namespace Peldevio.AOI.Inspecting
             get { return (DataTemplate)GetValue(ItemTemplateProperty); }
             set { SetValue(ItemTemplateProperty, value); }
         }
-        public DependencyProperty ItemTemplateProperty = DependencyProperty.Register("ItemTemplate",
+        public static readonly DependencyProperty ItemTemplateProperty = DependencyProperty.Register("ItemTemplate",
             typeof(DataTemplate), typeof(ComponentMarkPanel), new PropertyMetadata(null));
 
         public ComponentMarkPanel()

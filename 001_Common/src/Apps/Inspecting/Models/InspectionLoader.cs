@@ -478,6 +478,7 @@ namespace Peldevio.AOI.Inspecting
         public async Task CommitAsync(InspectionViewModel inspection)
         {
             var delay = Task.Delay(1000);
+            var uploading = false;
             try
             {
                 if (!inspection.InRepairMode)
@@ -487,7 +488,7 @@ namespace Peldevio.AOI.Inspecting
                     {
                         if (!IsUploading)
                         {
-                            IsUploading = true;
+                            IsUploading = uploading = true;
 
                             var ids0 = new Dictionary<long, string>();
                             foreach (var c in inspection.Model.Blocks.SelectMany(b => b.AlarmedComponents))
@@ -529,7 +530,8 @@ namespace Peldevio.AOI.Inspecting
             }
             finally
             {
-                IsUploading = false;
+                if (uploading)
+                    IsUploading = false;
             }
         }
 
