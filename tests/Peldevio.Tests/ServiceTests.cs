@@ -56,7 +56,7 @@ namespace Peldevio.Tests
         public async Task ReportingServiceFindsBarcodesAndCounts()
         {
             fixture.Restart();
-            var rs = SPCContext.GetReportintService();
+            var rs = SPCContext.GetReportingService();
             Assert.Equal(new long[] { 2, 5 }, await rs.GetInspectionIdsByBarcodeAsync("MB100A02", 4));
             Assert.Equal(new long[] { 2 }, await rs.GetInspectionIdsByBarcodeAsync("MB100A02", 1));
             Assert.Empty(await rs.GetInspectionIdsByBarcodeAsync("NOSUCH", 4));

@@ -119,7 +119,7 @@ namespace Peldevio.AOI.Inspecting
                     src.Station = stations[0].Trim();
                 }
 
-                var client = SPCContext.GetReportintService();
+                var client = SPCContext.GetReportingService();
                 var summary = new InspectionsSummary
                 {
                     TotalCount = await client.GetTotalCountAsync(src),

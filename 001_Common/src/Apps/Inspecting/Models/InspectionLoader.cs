@@ -601,7 +601,7 @@ namespace Peldevio.AOI.Inspecting
                             Strings.GetString("Message-LowClientVersion"), required));
                     }
 
-                    var r = await SPCContext.GetReportintService().GetInspectionIdsByBarcodeAsync(barcode, maxCount + 1);
+                    var r = await SPCContext.GetReportingService().GetInspectionIdsByBarcodeAsync(barcode, maxCount + 1);
                     ids = r;
                     Title = string.Format("\"{0}\"", Strings.GetString("Barcode") + ": " + barcode);
 

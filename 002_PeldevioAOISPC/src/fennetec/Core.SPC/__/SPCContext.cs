@@ -75,7 +75,7 @@ namespace Peldevio.AOI.SPC {
 			return srv;
 		}
 
-		public static Peldevio.AOI.Reporting.ReportingServiceClient GetReportintService()
+		public static Peldevio.AOI.Reporting.ReportingServiceClient GetReportingService()
 		{
 			Peldevio.AOI.Reporting.ReportingServiceClient srv = new Peldevio.AOI.Reporting.ReportingServiceClient(Peldevio.AOI.Reporting.ReportingServiceClient.EndpointConfiguration.BasicHttpBinding_IReportingService,
 				"http://" + SPCServer + "/reportingservice.svc");
