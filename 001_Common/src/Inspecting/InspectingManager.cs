@@ -252,11 +252,11 @@ namespace Peldevio.AOI.Inspecting
 
             if (item.IsOK)
             {
-                current.SetDefects(1, "");
+                current.SetDefects(SPC.InspectionState.OK, "");
             }
             else
             {
-                current.SetDefects(-2, item.Name);
+                current.SetDefects(SPC.InspectionState.NG, item.Name);
             }
 
             ChangeDefectItemColors();
@@ -275,7 +275,7 @@ namespace Peldevio.AOI.Inspecting
             for (; i < items.Count; ++i)
             {
                 var x = (SPC.AlarmedItemViewModel) items[i];
-                if (x.Model.State == -1)
+                if (x.Model.State == SPC.InspectionState.Alarmed)
                     break;
             }
 
@@ -285,7 +285,7 @@ namespace Peldevio.AOI.Inspecting
                 for (; i < currentIndex; ++i)
                 {
                     var x = (SPC.AlarmedItemViewModel) items[i];
-                    if (x.Model.State == -1)
+                    if (x.Model.State == SPC.InspectionState.Alarmed)
                         break;
                 }
             }

@@ -18,12 +18,12 @@ namespace Peldevio.AOI.SPC
    
       public static bool IsOK(short state)
       {
-         return state >= 0;
+         return state >= InspectionState.PassOK;
       }
    
       public static bool IsNG(short state)
       {
-         return state <= -2;
+         return state <= InspectionState.NG;
       }
    
       public static short Check(

@@ -1,4 +1,4 @@
-using Peldevio.AOI;
+using Peldevio.AOI.SPC;
 using System;
 using Windows.Foundation;
 using Windows.Foundation.Collections;
@@ -16,13 +16,13 @@ namespace Peldevio.Xaml.Converters {
 
 		public object Convert( object value , Type targetType , object parameter , string language ) {
 			switch( (short)value ) {
-			case 1:
+			case InspectionState.OK:
 				return "LimeGreen";
 
-			case 0:
+			case InspectionState.PassOK:
 				return "LimeGreen";
 
-			case -2:
+			case InspectionState.NG:
 				return "Red";
 
 			default:
