@@ -55,8 +55,7 @@ namespace Peldevio.Xaml.Controls
 
          var resources = EnumerateResources(Resources).Concat(EnumerateResources(container as FrameworkElement))
             .Where(res => res.Count != 0);
-         var result = FindTemplate(resources, item.GetType());
-         return result;
+         return FindTemplate(resources, item.GetType());
       }
    }
 }

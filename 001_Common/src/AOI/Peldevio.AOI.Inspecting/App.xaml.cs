@@ -100,7 +100,7 @@ namespace Peldevio.AOI.Inspecting
 
             var policy = new SettingsCommand("privacy policy", Strings.GetString("PrivacyPolicy"), (handler) =>
             {
-                var openUri = Windows.System.Launcher.LaunchUriAsync(new Uri("http://inspection.example:8087/privacy"));
+                Windows.System.Launcher.LaunchUriAsync(new Uri("http://inspection.example:8087/privacy"));
             });
             args.Request.ApplicationCommands.Add(policy);
         }

@@ -51,7 +51,7 @@ namespace Peldevio.AOI.Inspecting
 
             get
             {
-                return (Object)GetValue(AlarmedItemProperty);
+                return GetValue(AlarmedItemProperty);
             }
         }
 

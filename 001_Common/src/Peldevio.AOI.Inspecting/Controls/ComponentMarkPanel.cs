@@ -13,7 +13,7 @@ namespace Peldevio.AOI.Inspecting
     {
         public object AlarmedItem
         {
-            get { return (object)GetValue(AlarmedItemProperty); }
+            get { return GetValue(AlarmedItemProperty); }
             set { SetValue(AlarmedItemProperty, value); }
         }
         public static readonly DependencyProperty AlarmedItemProperty = DependencyProperty.Register("AlarmedItem",

@@ -601,8 +601,7 @@ namespace Peldevio.AOI.Inspecting
                             Strings.GetString("Message-LowClientVersion"), required));
                     }
 
-                    var r = await SPCContext.GetReportingService().GetInspectionIdsByBarcodeAsync(barcode, maxCount + 1);
-                    ids = r;
+                    ids = await SPCContext.GetReportingService().GetInspectionIdsByBarcodeAsync(barcode, maxCount + 1);
                     Title = string.Format("\"{0}\"", Strings.GetString("Barcode") + ": " + barcode);
 
                     if(Settings.EnableSingleBoardReparing)
@@ -618,10 +617,9 @@ namespace Peldevio.AOI.Inspecting
 
                 foreach (var i in ids.Take(maxCount))
                 {
-                    var id0 = i;
                     var ctx = new SPCContext();
                     var v = await Task.Run(
-                        async () => await LoadInspectionByIdAsync(ctx, id0, singleBoardBarcode));
+                        async () => await LoadInspectionByIdAsync(ctx, i, singleBoardBarcode));
                     if(v != null)
                         Inspections.Add(v);
                 }

@@ -47,8 +47,7 @@ namespace Peldevio.AOI.SPC {
 		{
 			get
 			{
-				Uri svr = new Uri("http://" + SPCServer + "/spcservice.svc");
-				return svr;
+				return new Uri("http://" + SPCServer + "/spcservice.svc");
 			}
 		}
 
@@ -56,48 +55,41 @@ namespace Peldevio.AOI.SPC {
 		{
 			get
 			{
-				Uri rntity = new Uri("http://" + SPCServer + "/config/defectdefinitions");
-				return rntity;
+				return new Uri("http://" + SPCServer + "/config/defectdefinitions");
 			}
 		}
 
 		public static Peldevio.AOI.Checking.CheckingServiceClient GetCheckingService()
 		{
-			Peldevio.AOI.Checking.CheckingServiceClient srv = new Peldevio.AOI.Checking.CheckingServiceClient(Peldevio.AOI.Checking.CheckingServiceClient.EndpointConfiguration.BasicHttpBinding_ICheckingService,
+			return new Peldevio.AOI.Checking.CheckingServiceClient(Peldevio.AOI.Checking.CheckingServiceClient.EndpointConfiguration.BasicHttpBinding_ICheckingService,
 				"http://" + SPCServer + "/checkingservice.svc");
-			return srv;
 		}
 
 		public static Peldevio.AOI.Ver.VersionServiceClient GetVersionService()
 		{
-			Peldevio.AOI.Ver.VersionServiceClient srv = new Peldevio.AOI.Ver.VersionServiceClient(Peldevio.AOI.Ver.VersionServiceClient.EndpointConfiguration.BasicHttpBinding_IVersionService,
+			return new Peldevio.AOI.Ver.VersionServiceClient(Peldevio.AOI.Ver.VersionServiceClient.EndpointConfiguration.BasicHttpBinding_IVersionService,
 				"http://" + SPCServer + "/versionservice.svc");
-			return srv;
 		}
 
 		public static Peldevio.AOI.Reporting.ReportingServiceClient GetReportingService()
 		{
-			Peldevio.AOI.Reporting.ReportingServiceClient srv = new Peldevio.AOI.Reporting.ReportingServiceClient(Peldevio.AOI.Reporting.ReportingServiceClient.EndpointConfiguration.BasicHttpBinding_IReportingService,
+			return new Peldevio.AOI.Reporting.ReportingServiceClient(Peldevio.AOI.Reporting.ReportingServiceClient.EndpointConfiguration.BasicHttpBinding_IReportingService,
 				"http://" + SPCServer + "/reportingservice.svc");
-			return srv;
 		}
 
 		public static SPCContext GetDefault()
 		{
-			SPCContext inst = new SPCContext();
-			return inst;
+			return new SPCContext();
 		}
 
 		public static Uri GetAvailablesBadgeUri()
 		{
-			var url = new Uri(string.Format("http://{0}/badge/availables", SPCServer));
-			return url;
+			return new Uri(string.Format("http://{0}/badge/availables", SPCServer));
 		}
 
 		public static Uri GetImageUrl(IImage image)
 		{
-			Uri url = new Uri(string.Format("http://{0}/{1}", SPCServer, image.Uri));
-			return url;
+			return new Uri(string.Format("http://{0}/{1}", SPCServer, image.Uri));
 		}
 
 		public async Task<DataServiceResponse> SaveChangesAsync()

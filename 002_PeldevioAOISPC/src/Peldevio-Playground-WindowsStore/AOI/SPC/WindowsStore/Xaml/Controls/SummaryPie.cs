@@ -147,7 +147,7 @@ namespace Peldevio.Xaml.Controls {
 			if( (360.0 - okAngle) >  0 )
 				Root.Children.Add( SlicePie( pos , rs , ri , a + okAngle , 360 - okAngle , NGBrush , cut ) );
 
-			var okpercent = 100.0 * ((double)TotalCount - (double)NGCount) / TotalCount;
+			var okpercent = 100.0 * (TotalCount - NGCount) / TotalCount;
 			var ptb = new TextBlock() {
 				Foreground = TextBrush ,
 				HorizontalAlignment = HorizontalAlignment.Center ,
