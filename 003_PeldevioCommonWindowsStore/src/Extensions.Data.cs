@@ -13,17 +13,17 @@ namespace Peldevio
             if (collection.Continuation == null)
                 return true;
 
-            TaskCompletionSource<bool> cts = new TaskCompletionSource<bool>();
+            TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
             EventHandler<LoadCompletedEventArgs> handler = (s, e) =>
             {
                 if (e.Error != null)
                 {
-                    cts.SetResult(false);
+                    tcs.SetResult(false);
                     return;
                 }
 
                 if (collection.Continuation == null)
-                    cts.SetResult(true);
+                    tcs.SetResult(true);
                 else
                     collection.LoadNextPartialSetAsync();
             };
@@ -33,9 +33,7 @@ namespace Peldevio
                 collection.LoadCompleted += handler;
                 collection.LoadNextPartialSetAsync();
 
-                bool result = await cts.Task;
-
-                return result;
+                return await tcs.Task;
             }
             finally
             {

@@ -68,19 +68,19 @@ namespace Peldevio.AOI.Reporting
                     ObservableCollection<double> points = Points;
                     int max = Math.Max(MaxSamples, Samples);
 
-                    LineSeries lowerLine = new LineSeries { Title = string.Format("UCL = {0:0.00}", ucl) };
-                    lowerLine.Color = OxyColor.FromRgb(201, 63, 63);
-                    lowerLine.LineStyle = LineStyle.Solid;
-                    lowerLine.StrokeThickness = 2;
-                    lowerLine.Points.Add(new DataPoint(0, ucl));
-                    lowerLine.Points.Add(new DataPoint(max - 1, ucl));
-
-                    LineSeries upperLine = new LineSeries { Title = string.Format("LCL = {0:0.00}", lcl) };
-                    upperLine.Color = OxyColor.FromRgb(43, 87, 154);
+                    LineSeries upperLine = new LineSeries { Title = string.Format("UCL = {0:0.00}", ucl) };
+                    upperLine.Color = OxyColor.FromRgb(201, 63, 63);
                     upperLine.LineStyle = LineStyle.Solid;
                     upperLine.StrokeThickness = 2;
-                    upperLine.Points.Add(new DataPoint(0, lcl));
-                    upperLine.Points.Add(new DataPoint(max - 1, lcl));
+                    upperLine.Points.Add(new DataPoint(0, ucl));
+                    upperLine.Points.Add(new DataPoint(max - 1, ucl));
+
+                    LineSeries lowerLine = new LineSeries { Title = string.Format("LCL = {0:0.00}", lcl) };
+                    lowerLine.Color = OxyColor.FromRgb(43, 87, 154);
+                    lowerLine.LineStyle = LineStyle.Solid;
+                    lowerLine.StrokeThickness = 2;
+                    lowerLine.Points.Add(new DataPoint(0, lcl));
+                    lowerLine.Points.Add(new DataPoint(max - 1, lcl));
 
                     LineSeries midLine = new LineSeries { Title = string.Format("CL = {0:0.00}", cl) };
                     midLine.Color = OxyColor.FromRgb(143, 205, 62);
@@ -99,8 +99,8 @@ namespace Peldevio.AOI.Reporting
 
                     PlotModel plot = new PlotModel() { IsLegendVisible = false, LegendFont = "Consolas", LegendPosition = LegendPosition.TopLeft,
                     LegendOrientation = LegendOrientation.Horizontal, LegendPlacement = LegendPlacement.Outside, LegendBorderThickness = 1, LegendBorder = OxyColors.Gray};
-                    plot.Series.Add(lowerLine);
                     plot.Series.Add(upperLine);
+                    plot.Series.Add(lowerLine);
                     plot.Series.Add(midLine);
                     plot.Series.Add(series);
                     ((IPlotModel)plot).Update(true);

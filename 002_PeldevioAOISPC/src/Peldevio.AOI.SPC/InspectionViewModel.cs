@@ -122,33 +122,33 @@ namespace Peldevio.AOI.SPC
         {
             get
             {
-                var c1 =
+                var componentCount =
                     Model.Blocks.Where(b => !b.IsBad)
                     .SelectMany(b => b.AlarmedComponents)
                     .Count();
                 if (Model.GDEnabled)
                 {
-                    var c2 = Model.Blocks.Where(b => !b.IsBad)
+                    var globalAlarmCount = Model.Blocks.Where(b => !b.IsBad)
                     .SelectMany(b => b.GlobalAlarms)
                     .Count();
 
-                    if (c1 == 0 && c2 == 0)
+                    if (componentCount == 0 && globalAlarmCount == 0)
                     {
                         return "";
                     }
-                    var c1s = c1 > 99 ? "99+" : c1.ToString();
-                    var c2s = c2 > 99 ? "99+" : c2.ToString();
-                    return c1s + "/" + c2s;
+                    var componentCountText = componentCount > 99 ? "99+" : componentCount.ToString();
+                    var globalAlarmCountText = globalAlarmCount > 99 ? "99+" : globalAlarmCount.ToString();
+                    return componentCountText + "/" + globalAlarmCountText;
                 }
                 else
                 {
-                    if (c1 == 0)
+                    if (componentCount == 0)
                     {
                         return "";
                     }
                     else
                     {
-                        return c1 > 99 ? "99+" : c1.ToString();
+                        return componentCount > 99 ? "99+" : componentCount.ToString();
                     }
                 }
             }

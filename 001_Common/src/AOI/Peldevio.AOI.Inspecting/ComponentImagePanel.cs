@@ -178,8 +178,8 @@ namespace Peldevio.AOI.Inspecting
                 // create potential alarm areas
                 if (panel.Scale > 0)
                 {
-                    const double PaintWWpx = 10;
-                    var minW = PaintWWpx / panel.Scale; 
+                    const double MinPaintWidthPx = 10;
+                    var minW = MinPaintWidthPx / panel.Scale; 
 
                     // NOTE: GeometryGroup is used because some alarms can be on top of each other,
                     // and we want the final effect to combine all of them (things become messy if

@@ -490,32 +490,32 @@ namespace Peldevio.AOI.Inspecting
                         {
                             IsUploading = uploading = true;
 
-                            var ids0 = new Dictionary<long, string>();
+                            var componentCheckings = new Dictionary<long, string>();
                             foreach (var c in inspection.Model.Blocks.SelectMany(b => b.AlarmedComponents))
                             {
-                                ids0.Add(c.Id, c.Defects);
+                                componentCheckings.Add(c.Id, c.Defects);
                             }
 
-                            var ids1 = new Dictionary<long, string>();
+                            var globalAlarmCheckings = new Dictionary<long, string>();
                             foreach (var c in inspection.Model.Blocks.SelectMany(b => b.GlobalAlarms))
                             {
-                                ids1.Add(c.Id, c.Defects);
+                                globalAlarmCheckings.Add(c.Id, c.Defects);
                             }
 
-                            var ids2 = new Dictionary<long, string>();
+                            var barcodeCheckings = new Dictionary<long, string>();
                             foreach (var c in inspection.Model.Blocks.SelectMany(b => b.Barcodes))
                             {
-                                ids2.Add(c.Id, c.Value);
+                                barcodeCheckings.Add(c.Id, c.Value);
                             }
                             var cc = SPCContext.GetCheckingService();
                             var ver = await CheckVersion();
                             if (ver >= new Version("1.4.20.0"))
                             {
-                                await cc.CheckWithStationAsync(GetHostName(), inspection.Model.Id, ids0, ids1, ids2);
+                                await cc.CheckWithStationAsync(GetHostName(), inspection.Model.Id, componentCheckings, globalAlarmCheckings, barcodeCheckings);
                             }
                             else
                             {
-                                await cc.CheckAsync(inspection.Model.Id, ids0, ids1, ids2);
+                                await cc.CheckAsync(inspection.Model.Id, componentCheckings, globalAlarmCheckings, barcodeCheckings);
                             }
 
                             Inspections.Remove(inspection);

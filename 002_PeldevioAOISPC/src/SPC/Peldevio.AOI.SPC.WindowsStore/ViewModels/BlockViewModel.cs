@@ -18,9 +18,9 @@ namespace Peldevio.AOI.SPC
 
         public IImmutableList<BadMarkViewModel> BadMarks { get; private set; }
 
-        public IEnumerable<AlarmedItemViewModel> AlarmedItems => Loop();
+        public IEnumerable<AlarmedItemViewModel> AlarmedItems => GetAlarmedItems();
 
-        private IEnumerable<AlarmedItemViewModel> Loop()
+        private IEnumerable<AlarmedItemViewModel> GetAlarmedItems()
         {
             foreach (var alarmedComponent in AlarmedComponents)
             {
